@@ -1,0 +1,21 @@
+using System;
+using Welririx.Core;
+using Welririx.Core.Meta;
+using Welririx.UI;
+using Welririx.UI.Meta;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Welririx.Utilities;
+
+namespace Welririx.Billing
+{
+	/// <summary>
+	/// Code-behind with no logic.
+	/// </summary>
+	public class CollectionsAccountLineItemsAssignTo : Page
+	{
+		protected void Page_Load(object sender, EventArgs e)
+		{
+		}
+	}
+}

@@ -1,0 +1,41 @@
+namespace Welririx.Billing
+{
+	using Welririx.Core;
+	using Welririx.Core.AccessControl;
+	using Welririx.Core.DataTransferObjects;
+	using Welririx.Core.SiteProfile;
+	using Welririx.UI.Web;
+	using Welririx.UI.Web.Controls;
+	using Welririx.UI.Web.Events;
+
+	/// <summary>
+	/// Preferences page for the collections manager view. It supplies the preference view key and
+	/// the user control path to the base applet.
+	/// </summary>
+	public class EditMyWelririxCollectionsManagerApplet : EditMyWelririxDelinquencyBaseApplet
+	{
+		/// <summary>
+		/// "new" hides the base member of the same name, so the value returned by PreferenceView
+		/// comes from this class.
+		/// </summary>
+		public new static string ManageCollectionsManagerPreferenceView = "MyWelririxManageCollectionsViewSettings";
+
+		public override string PreferenceView
+		{
+			get
+			{
+				return ManageCollectionsManagerPreferenceView;
+			}
+		}
+
+		protected override string PageUrl
+		{
+			get
+			{
+				// The page path is resolved from the base PagePath, so the .ascx file must sit in
+				// that folder.
+				return base.PagePath + "/EditMyWelririxCollectionsManagerPrefs.ascx";
+			}
+		}
+	}
+}
