@@ -1,11 +1,8 @@
 using System;
 using Welririx.Core;
-using Welririx.Core.Meta;
 using Welririx.UI;
-using Welririx.UI.Meta;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.Utilities;
 
 namespace Welririx.Billing
 {

@@ -10,7 +10,6 @@ using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.UI;
-using Welririx.UI.Meta;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 

@@ -2,17 +2,9 @@ using System;
 using System.Collections;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.UI.Resources;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
-using Welririx.Application;
 using Welririx.Billing;
-using Welririx.Core.Messaging;
-using Welririx.Core.Messaging.Messages;
-using Welririx.UI.Web.Binding;
-using Welririx.User.Framework;
-using Welririx.Billing.Operations;
-using Welririx.Scripting;
 using Welririx.Core.Data;
 using Welririx.Resources;
 

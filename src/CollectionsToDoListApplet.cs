@@ -13,8 +13,6 @@ using Welririx.Core.Prefs;
 using Welririx.Core.AccessControl;
 using System.Data;
 using Welririx.Core.Data.Paging;
-using Welririx.Core.External;
-using Welririx.Utilities;
 
 namespace Welririx.Billing
 {

@@ -8,8 +8,6 @@ namespace Welririx.Billing
 	using Welririx.Core.Data;
 	using Welririx.Core.Data.Paging;
 	using Welririx.Core.Pagers;
-	using Welririx.Core.ServiceAgreement;
-	using Welririx.Core.SiteProfile;
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
 	using Welririx.UI.Web.Events;

@@ -2,8 +2,6 @@ namespace Welririx.Billing
 {
 	using Welririx.Core;
 	using Welririx.Core.AccessControl;
-	using Welririx.Core.DataTransferObjects;
-	using Welririx.Core.SiteProfile;
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
 	using Welririx.UI.Web.Events;
