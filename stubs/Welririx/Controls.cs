@@ -172,7 +172,7 @@ namespace Welririx.UI.Web.Controls
 			string sKey = Converter.CastToString(key);
 			if (!Rows.Any(r => KeyOf(r) == sKey))
 			{
-				return new Result(this, 1, ResultSeverity.Error, "No row of " + m_Grid.ID + " has the key " + sKey + ".");
+				return new Result(this, 1, ResultSeverity.NoDataFound, "No row of " + m_Grid.ID + " has the key " + sKey + ".");
 			}
 			if (clearOthers || !m_Grid.MultiSelect)
 			{

@@ -111,10 +111,10 @@ namespace Welririx.UI.Web
 		/// <summary>Called with the values of CloseModalView(true, values).</summary>
 		internal EventDelegate OnClose { get; set; }
 
-		/// <summary>The folder of the views: the applet assembly's folder.</summary>
+		/// <summary>The folder of the views: the applet assembly's folder (where it was loaded from, when shadow copied).</summary>
 		protected string PagePath
 		{
-			get { return Path.GetDirectoryName(GetType().Assembly.Location); }
+			get { return Path.GetDirectoryName(new System.Uri(GetType().Assembly.CodeBase).LocalPath); }
 		}
 
 		/// <summary>The applet's view; a to-do list has none of its own.</summary>
