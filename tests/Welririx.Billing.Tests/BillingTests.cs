@@ -40,15 +40,6 @@ namespace Welririx.Billing.Tests
 		}
 
 		[Fact]
-		public void PagerReadsPagesInTheGivenOrder()
-		{
-			FreeFormPager pager = LoadAccounts("MGR1", ManageDelinquencyView.AllAccounts);
-			pager.Ordering = "COLLECTIONACCOUNT.CollectionsKey ASC";
-			IList<object> keys = pager.GetPage(2, 2, true).Cast<DataRow>().Select(r => r["CollectionsKey"]).ToList();
-			Assert.Equal(new object[] { 101, 102 }, keys);
-		}
-
-		[Fact]
 		public void BillAndLineItemAmountsLeaveTransfersOutUnlessAsked()
 		{
 			Bill bill = new Bill { BillKey = 1000 };

@@ -66,8 +66,10 @@ namespace Welririx.Billing.Tests
 			Assert.DoesNotContain(Host.ToDoGrid.Columns, c => c.ID == "COLLCycle");
 			Ok(Host.Sort("CUSTDESC", true));
 			Assert.Equal(101, Keys("grdCollectionsAccounts").Last());
-			Ok(Host.Rows(1, 2));
-			Assert.Equal(3, Host.ToDoGrid.State.Rows.Count);
+			// Rows past those shown are read again from the pager, in the grid's order.
+			Exec("UPDATE billing.account SET custdesc = 'Zed Brown' WHERE accountkey = 11");
+			Ok(Host.Rows(2, 2));
+			Assert.Equal("Zed Brown", Host.ToDoGrid.State.Rows[2]["CUSTDESC"]);
 			Exec("UPDATE billing.collections SET collectionsmanager = 'MGR2' WHERE collectionskey = 103");
 			Ok(Host.Update());
 			Assert.Equal(new object[] { 101, 100 }, Keys("grdCollectionsAccounts"));
