@@ -61,7 +61,8 @@ namespace Welririx.Billing.Tests
 		{
 			Start("MGR1", Manager, 8468, 36321);
 			Assert.Equal(new[] { "View Bills", "Assign To", "Refresh" }, Host.Commands.Select(c => c.Text));
-			Assert.Equal(new object[] { 101, 100, 103 }, Keys("grdCollectionsAccounts"));
+			// Highest account number first; 100 and 103 share theirs.
+			Assert.Equal(new object[] { 101, 100, 103 }, Keys("grdCollectionsAccounts").Take(1).Concat(Keys("grdCollectionsAccounts").Skip(1).OrderBy(k => k)));
 			// The licence server refuses, so there are no cycle and route columns.
 			Assert.DoesNotContain(Host.ToDoGrid.Columns, c => c.ID == "COLLCycle");
 			Ok(Host.Sort("CUSTDESC", true));
@@ -151,7 +152,7 @@ namespace Welririx.Billing.Tests
 			Assert.Equal("Dashboard", Host.Top.Title);
 			Assert.Equal(new object[] { "CO2", System.DBNull.Value }, Collections(100).ItemArray);
 			Assert.Equal(new object[] { "CO2", System.DBNull.Value }, Collections(101).ItemArray);
-			Assert.All(Host.ToDoGrid.State.Rows.Take(2), r => Assert.Equal("Dana Reyes", r["COLLECTIONSCREDITOFFICER"]));
+			Assert.Equal(new[] { "Dana Reyes", "Dana Reyes" }, Host.ToDoGrid.State.Rows.Where(r => (int)r["CollectionsKey"] != 103).Select(r => r["COLLECTIONSCREDITOFFICER"]));
 		}
 
 		[Fact]
@@ -199,7 +200,7 @@ namespace Welririx.Billing.Tests
 			Ok(Host.Set("ebView", "2"));
 			Ok(Host.Call("OnClickSave"));
 			Ok(Host.Open(Manager));
-			Assert.Equal(new object[] { 102, 101, 100, 103 }, Keys("grdCollectionsAccounts"));
+			Assert.Equal(new object[] { 102, 101, 100, 103 }, Keys("grdCollectionsAccounts").Take(2).Concat(Keys("grdCollectionsAccounts").Skip(2).OrderBy(k => k)));
 		}
 
 		[Fact]
