@@ -157,8 +157,8 @@ namespace Welririx.UI.Web.Controls
 		{
 			get
 			{
-				DataRow row = m_SelectedKeys.Select(k => Rows.FirstOrDefault(r => KeyOf(r) == k)).FirstOrDefault(r => r != null);
-				return row == null ? null : row[m_Grid.KeyColumn];
+				List<GridRow> selected = SelectedRows;
+				return selected.Count > 0 ? selected[0].Cells[m_Grid.KeyColumn].Value : null;
 			}
 		}
 
