@@ -63,13 +63,12 @@ namespace Welririx.Billing
 		public struct ResultCodesApplet
 		{
             /// <summary>
-            /// These values go into the code argument of Result. NULLComponent is a static field
-            /// that is never assigned, so it is always 0.
+            /// These values go into the code argument of Result.
             /// </summary>
             public const long FAILEDLoad = 1;
             public const long NOTFOUNDControl = 2;
 			public const long FAILEDOperation = 3;
-			public static long NULLComponent;
+			public const long NULLComponent = 4;
 		}
 		#endregion
 
@@ -298,22 +297,23 @@ namespace Welririx.Billing
                                         result += oLineItem.Clear();
                                         oLineItem.LineItemKey = Core.Converter.CastToLong(dtBillsUnderCollections.Rows[i][0]);
 
-                                        // Now load the lineitem given its key.
-                                        result += oLineItem.LoadByKey();
+                                        // Now load the lineitem given its key; each is judged by its own load.
+                                        Result resultLineItem = oLineItem.LoadByKey();
+                                        result += resultLineItem;
 
                                         // Only line items that load with data add their bill. The
                                         // Select check stops a bill from being added twice when
                                         // several of its items are in collection.
-                                        if ( result.IsSuccess && !result.IsNoDataFound )
+                                        if ( resultLineItem.IsSuccess && !resultLineItem.IsNoDataFound )
                                         {
                                             iLBillKey = Core.Converter.CastToInt(dtBillsUnderCollections.Rows[i][1]);
                                             DataRow[] dtrGetBillKey = dtCollectionsAccountBills.Select("gcBillKey = " + iLBillKey);
                                             if ( dtrGetBillKey.Length <= 0 )
                                             {
-                                                // Here result is overwritten, not accumulated, so a
-                                                // failure from an earlier iteration is dropped once
-                                                // a later bill loads.
-                                                result = LoadBill(oBill, iLBillKey);
+                                                // The bill's own load decides its row; a failure
+                                                // from an earlier iteration is kept in result.
+                                                Result resultBill = LoadBill(oBill, iLBillKey);
+                                                result += resultBill;
 
                                                 decimal dTotalPri = oBill.Principal + oBill.PRAdjustment + oBill.PRPayment;
                                                 decimal dTotalPen = oBill.Penalty + oBill.PEAdjustment + oBill.PEPayment;
@@ -324,7 +324,7 @@ namespace Welririx.Billing
                                                 // − principal 100.00 − penalty 20.00 = 30.00.
                                                 decimal dTotOtherAmt = dTotalUnpa - dTotalPri - dTotalPen;
 
-                                                if ( result.IsSuccess )
+                                                if ( resultBill.IsSuccess )
                                                 {
                                                     // Bill key, bill type and due date come straight
                                                     // from query columns 1–3, which must stay in that

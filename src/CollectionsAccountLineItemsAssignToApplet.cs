@@ -44,7 +44,7 @@ namespace Welririx.Billing
       public const long FAILEDLoad = 1L;
       public const long NOTFOUNDControl = 2L;
       public const long FAILEDOperation = 3L;      
-      public static long NULLComponent;
+      public const long NULLComponent = 4L;
     }
 
     protected override string PageUrl
@@ -213,11 +213,13 @@ namespace Welririx.Billing
                         result += ((IReadOnlyComponent)colComponent).Clear();
                         colComponent.CollectionsKey = Converter.CastToInt(arryCollectionsKeys[i]);
 
-                        result = (colComponent as Welririx.Core.Business.IComponent).LoadByKey();
+                        // Each account is judged by its own load, and every failure is kept.
+                        Result resultLoad = (colComponent as Welririx.Core.Business.IComponent).LoadByKey();
+                        result += resultLoad;
 
-                        if (result.IsSuccess)
+                        if (resultLoad.IsSuccess)
                         {
-                          if (!(result.IsNoDataFound))
+                          if (!(resultLoad.IsNoDataFound))
                           {
                             // Both fields are written on every account, so the side that was not
                             // chosen is saved with its empty value (an empty officer ID or an

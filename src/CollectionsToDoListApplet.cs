@@ -113,14 +113,15 @@ namespace Welririx.Billing
                     }
 
                     // Pages are served lazily. The AfterPage handler is detached while the grid
-                    // pulls a page and reattached after, so cycle and route filling is not run a
-                    // second time on rows the delegate is already returning.
+                    // pulls a page and reattached after; the delegate fills cycle and route on the
+                    // rows it returns itself, so that filling is not run a second time.
                     oGridState.RecordSelectionDelegate = delegate(Welririx.UI.Web.Controls.RecordSelectionArgs args)
                     {
                         FFPAccounts.AfterPage -= new EventHandler<PagerEventArgs>(AfterDataSourcePage);
                         // The pager is 1-based and takes a count. Grid rows From=0, To=24 become
                         // GetPage(1, 25).
                         IList list = FFPAccounts.GetPage(args.From + 1, args.To - args.From + 1, true);
+                        AfterDataSourcePage(FFPAccounts, new PagerEventArgs(FFPAccounts));
                         FFPAccounts.AfterPage += new EventHandler<PagerEventArgs>(AfterDataSourcePage);
 
                         return  list;
@@ -233,7 +234,7 @@ namespace Welririx.Billing
                 {
                     // The GridState path marks the pager clean after copying data and forces a
                     // refresh so the client redraws.
-                    result = ((GridState)grid).AddData(DTPAccounts);
+                    result += ((GridState)grid).AddData(DTPAccounts);
 
                     DTPAccounts.SetClean();
 

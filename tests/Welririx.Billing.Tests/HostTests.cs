@@ -153,6 +153,14 @@ namespace Welririx.Billing.Tests
 			Assert.Equal(new object[] { "CO2", System.DBNull.Value }, Collections(100).ItemArray);
 			Assert.Equal(new object[] { "CO2", System.DBNull.Value }, Collections(101).ItemArray);
 			Assert.Equal(new[] { "Dana Reyes", "Dana Reyes" }, Host.ToDoGrid.State.Rows.Where(r => (int)r["CollectionsKey"] != 103).Select(r => r["COLLECTIONSCREDITOFFICER"]));
+			// A record closed meanwhile fails the save, though a record after it is saved: the window stays.
+			Ok(Host.Select("grdCollectionsAccounts", "100", "101"));
+			Ok(Host.Command("Assign To"));
+			Exec("DELETE FROM billing.lineitempendingstates WHERE collectionskey = 100; DELETE FROM billing.collections WHERE collectionskey = 100");
+			Ok(Host.Set("ebCollectionsAgency", "12"));
+			Assert.True(Host.Call("OnClickSave").HasFailed);
+			Assert.Equal("Collections Account LineItems Assign To", Host.Top.Title);
+			Assert.Equal(new object[] { System.DBNull.Value, 12 }, Collections(101).ItemArray);
 		}
 
 		[Fact]
