@@ -318,7 +318,7 @@ namespace Welririx.Billing
                                                 decimal dTotalPri = oBill.Principal + oBill.PRAdjustment + oBill.PRPayment;
                                                 decimal dTotalPen = oBill.Penalty + oBill.PEAdjustment + oBill.PEPayment;
                                                 // Get the total unpaid amount - will not include transfer amounts
-                                                decimal dTotalUnpa = System.Convert.ToDecimal(Math.Round(oBill.CurrentUnpaidAmount(false), 2));
+                                                decimal dTotalUnpa = Math.Round(oBill.CurrentUnpaidAmount(false), 2);
                                                 // "Other" is whatever unpaid amount is left after
                                                 // principal and penalty. For example, unpaid 150.00
                                                 // − principal 100.00 − penalty 20.00 = 30.00.
@@ -382,7 +382,7 @@ namespace Welririx.Billing
                 s.Append(" AND LIPendingState.COLLECTIONSKEY=" + Core.Converter.CastToString(p_iCollectionsKey)+")");
                 s.Append(" ORDER BY BILL.BILLKEY DESC");
 
-                result += ExecuteQuery(Core.Converter.CastToString(s), CurrentUser, ref ds);
+                result += ExecuteQuery(s.ToString(), CurrentUser, ref ds);
             }
             catch (Exception exp)
             {
@@ -423,7 +423,7 @@ namespace Welririx.Billing
                 s.Append(" AND LINEITEM.BILLKEY=" + Core.Converter.CastToString(p_iBillKey));
                 s.Append(" ORDER BY LINEITEM.LINEITEMKEY ASC");
 
-                result += ExecuteQuery(Core.Converter.CastToString(s), CurrentUser, ref ds);
+                result += ExecuteQuery(s.ToString(), CurrentUser, ref ds);
             }
             catch (Exception exp)
             {
@@ -579,7 +579,7 @@ namespace Welririx.Billing
                     decimal dPriTotal = oLineItem.Principal + oLineItem.PRAdjustment + oLineItem.PRPayment;
                     decimal dPenTotal = oLineItem.Penalty + oLineItem.PEAdjustment + oLineItem.PEPayment;
                     // Get the total unpaid amount - will not include transfer amounts
-                    decimal dUnpaTotal = System.Convert.ToDecimal(Math.Round(oLineItem.Unpaid, 2));
+                    decimal dUnpaTotal = Math.Round(oLineItem.Unpaid, 2);
                     decimal dOthTotal = dUnpaTotal - dPriTotal - dPenTotal;
 
                     dtCollectionsLineItems.Rows.Add(new object[] { dr[0], dr[1], dr[2], dr[3], dr[4], dPriTotal, dPenTotal, dOthTotal, dUnpaTotal });

@@ -51,9 +51,8 @@ namespace Welririx.Billing
     {
       get
       {
-        string sPath =base.PagePath ;
         // Example: a PagePath of "/app" gives "/app/CollectionsAccountLineItemsAssignTo.aspx".
-        return (sPath += "/" + m_ACCOUNTBILLSASSIGNTOPage);
+        return base.PagePath + "/" + m_ACCOUNTBILLSASSIGNTOPage;
       }
     }
 
@@ -90,7 +89,6 @@ namespace Welririx.Billing
     {
       Result result = Result.Success;
 
-      int cnt = p_iCollectionsKey.Count;
       this.SaveStateValue(m_SVCollectionsKey, p_iCollectionsKey);
 
       result = base.OpenModalWindow(PageUrl, m_WIDTHPage, m_HEIGHTPage, m_ACCOUNTBILLSASSIGNTO_PageTitle);
@@ -210,11 +208,11 @@ namespace Welririx.Billing
                         // The single component is reused for every key, so it is cleared before
                         // each load to keep fields from the previous account out of the next
                         // update.
-                        result += ((IReadOnlyComponent)colComponent).Clear();
+                        result += colComponent.Clear();
                         colComponent.CollectionsKey = Converter.CastToInt(arryCollectionsKeys[i]);
 
                         // Each account is judged by its own load, and every failure is kept.
-                        Result resultLoad = (colComponent as Welririx.Core.Business.IComponent).LoadByKey();
+                        Result resultLoad = colComponent.LoadByKey();
                         result += resultLoad;
 
                         if (resultLoad.IsSuccess)
@@ -226,7 +224,7 @@ namespace Welririx.Billing
                             // agency key of 1 or less).
                             colComponent.CollectionsCreditOfficer.EmployeeID = CollectionsCreditOfficerID;
                             colComponent.CollectionsAgency.IdentityKey = CollectionsAgencyKey;
-                            result += ((Welririx.Core.Business.IComponent)colComponent).Update();
+                            result += colComponent.Update();
                           }
                           else
                           {

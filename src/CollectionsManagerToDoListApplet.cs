@@ -260,19 +260,18 @@ namespace Welririx.Billing
 			// looks the grid up by this saved value.
 			SaveStateValue(m_SVGridId, p_grid.ID);
 
-			Grid lg_grid = p_grid as Grid;
 			// Fixed control ID for the manager grid. It differs from the credit officer grid ID,
 			// so both lists can sit on one page.
-			lg_grid.ID = "grdCollectionsAccounts";
+			p_grid.ID = "grdCollectionsAccounts";
 			// Columns are cleared first, so re-initialising the grid does not add a second copy of
 			// each column.
-			lg_grid.Columns.Clear();
+			p_grid.Columns.Clear();
 			// Multi-select is what lets Assign To act on several accounts at once. View Bills
 			// still requires exactly one row.
-			lg_grid.MultiSelect = true;
-			lg_grid.CanSort = true;
+			p_grid.MultiSelect = true;
+			p_grid.CanSort = true;
       
-			lr_Result = InitCollectionsAccountsGrid(lg_grid);
+			lr_Result = InitCollectionsAccountsGrid(p_grid);
 
 			return lr_Result;
 		}

@@ -171,7 +171,7 @@ namespace Welririx.Billing
         {
             Result result = Result.Success;
 
-            result += PopulateCollectionGrid((FreeFormPager)e.Pager, null);
+            result += PopulateCollectionGrid(e.Pager, null);
 
             if (result.HasFailed)
             {

@@ -1,5 +1,4 @@
 using System;
-using System.Text;
 using System.Web.UI.WebControls;
 using Welririx.Core;
 using Welririx.Core.BatchProcessing;
@@ -46,9 +45,7 @@ namespace Welririx.Billing
             get
             {
                 //just return Task info data (return an empty string)
-                StringBuilder taskConfigSB = new StringBuilder();
-
-                return taskConfigSB.ToString();
+                return string.Empty;
             }
             set
             {

@@ -72,16 +72,15 @@ namespace Welririx.Billing
 		{
 			Result lr_Result = Result.Success;
 			
-			Grid lg_grid = p_grid as Grid;
 			// This control ID is distinct from "grdCollectionsAccounts". The grid ID is not saved
 			// to state here, because this list has no child applet that calls back.
-			lg_grid.ID = "grdCollectionsAccountsCr";
-			lg_grid.Columns.Clear();
+			p_grid.ID = "grdCollectionsAccountsCr";
+			p_grid.Columns.Clear();
 			// Single-select means at most one row is ever selected, which View Bills relies on.
-			lg_grid.MultiSelect = false;
-			lg_grid.CanSort = true;
+			p_grid.MultiSelect = false;
+			p_grid.CanSort = true;
       
-			lr_Result = InitCollectionsAccountsGrid(lg_grid);
+			lr_Result = InitCollectionsAccountsGrid(p_grid);
 
 			return lr_Result;
 		}
