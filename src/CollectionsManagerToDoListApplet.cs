@@ -349,7 +349,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				lr_Result = new Result(this, 2, ResultSeverity.Critical, "FAILED to retrieve GridId in OnClickAssignTo.");
+				lr_Result = new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "FAILED to retrieve GridId in OnClickAssignTo.");
 			}
 
 			return lr_Result;
@@ -392,12 +392,12 @@ namespace Welririx.Billing
 						}
 						else
 						{
-							lr_Result += new Result(this, 2, ResultSeverity.Critical, "FAILED to get GridState in OnClickAssignToClose().");
+							lr_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "FAILED to get GridState in OnClickAssignToClose().");
 						}
 					}
 					else
 					{
-						lr_Result += new Result(this, 2, ResultSeverity.Critical, "FAILED to retrieve GridId in OnClickAssignToClose.");
+						lr_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "FAILED to retrieve GridId in OnClickAssignToClose.");
 					}
 				}
 			}
@@ -437,7 +437,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				lr_Result = new Result(this, 2, ResultSeverity.Critical, "FAILED to retrieve GridId in OnClickViewCollectionsAccountBills.");
+				lr_Result = new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "FAILED to retrieve GridId in OnClickViewCollectionsAccountBills.");
 			}
 
 			return lr_Result;
@@ -488,7 +488,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				lr_Result += new Result(this, 1, ResultSeverity.Critical, "Control " + p_sGridId + " NOT FOUND in GetGridState.");
+				lr_Result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Critical, "Control " + p_sGridId + " NOT FOUND in GetGridState.");
 			}
 
 			return lr_Result;

@@ -266,7 +266,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				lr_Result += new Result(this, 2, ResultSeverity.Critical, "FAILED to retrieve GridId in OnClickRefreshAccounts().");
+				lr_Result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "FAILED to retrieve GridId in OnClickRefreshAccounts().");
 			}
 
 			return lr_Result;
@@ -310,7 +310,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				lr_Result = new Result(this, 2, ResultSeverity.Critical, "FAILED to retrieve GridId in OnClickViewCollectionsAccountBills.");
+				lr_Result = new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Critical, "FAILED to retrieve GridId in OnClickViewCollectionsAccountBills.");
 			}
 
 			return lr_Result;
@@ -359,7 +359,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				lr_Result += new Result(this, 1, ResultSeverity.Critical, "Control " + p_sGridId + " NOT FOUND in GetGridState.");
+				lr_Result += new Result(this, ResultCodesApplet.NOTFOUNDControl, ResultSeverity.Critical, "Control " + p_sGridId + " NOT FOUND in GetGridState.");
 			}
 
 			return lr_Result;
