@@ -233,8 +233,8 @@ namespace Welririx.Billing
                 object svCK = GetStateValue(m_SVCollectionsKey);
                 if ( svCK != null )
                 {
-                    int icSK = Core.Converter.CastToInt(svCK);
-                    result += LoadCollectionsLineItems(Core.Converter.CastToInt(grdState.SelectedRows[0].Cells[0].Value), icSK, false);
+                    int iCK = Core.Converter.CastToInt(svCK);
+                    result += LoadCollectionsLineItems(Core.Converter.CastToInt(grdState.SelectedRows[0].Cells[0].Value), iCK, false);
                 }
             }
             return result;
@@ -455,7 +455,7 @@ namespace Welririx.Billing
 
                 if(result.IsSuccess)
                 {
-				    result += GetLineItems(p_objBill, out arrDepositTranLineItemKey, out arrAccountTranLineItemKey);
+				    result += GetLineItems(p_objBill, out arrAccountTranLineItemKey, out arrDepositTranLineItemKey);
                 }
             }
             return result;

@@ -59,7 +59,7 @@ namespace Welririx.Billing
     protected override void CleanUpStateSettings()
     {
       base.CleanUpStateSettings();
-      // Removes the stored account keys so a later open of the view cannot save to accounts from
+      // Removes the stored collections keys so a later open of the view cannot save to accounts from
       // an earlier open.
       this.ClearStateValue(m_SVCollectionsKey);
     }
@@ -85,11 +85,11 @@ namespace Welririx.Billing
       return result;
     }
 
-    public Result InitView(System.Collections.ArrayList p_iCollectionsKey)
+    public Result InitView(System.Collections.ArrayList p_alCollectionsKeys)
     {
       Result result = Result.Success;
 
-      this.SaveStateValue(m_SVCollectionsKey, p_iCollectionsKey);
+      this.SaveStateValue(m_SVCollectionsKey, p_alCollectionsKeys);
 
       result = base.OpenModalWindow(PageUrl, m_WIDTHPage, m_HEIGHTPage, m_ACCOUNTBILLSASSIGNTO_PageTitle);
 
@@ -115,18 +115,18 @@ namespace Welririx.Billing
     {
       Result result = Result.Success;
 
-      object objBillKeys = this.GetStateValue(m_SVCollectionsKey);
+      object objCollectionsKeys = this.GetStateValue(m_SVCollectionsKey);
 
-      if (objBillKeys != null)
+      if (objCollectionsKeys != null)
       {
         // State holds either an ArrayList of keys (from the list overload of InitView) or a single
         // key (from the int overload). A single key is wrapped in a one-item list so the save loop
         // handles both cases.
-        ArrayList  arryCollectionsKeys = objBillKeys as ArrayList;
+        ArrayList  arryCollectionsKeys = objCollectionsKeys as ArrayList;
         if (arryCollectionsKeys == null)
         {
           arryCollectionsKeys = new ArrayList();
-          arryCollectionsKeys.Add(objBillKeys);
+          arryCollectionsKeys.Add(objCollectionsKeys);
         }
 
         // Resource Identifiers
@@ -407,22 +407,22 @@ namespace Welririx.Billing
     public Result OnCollectionsAgencyChange()
     {
       Result result = Result.Success;
-      int sNewCollectionsAgencyKey = NullDefault.IntDefault;
+      int iNewCollectionsAgencyKey = NullDefault.IntDefault;
 
-      result = GetFormControlValue(m_COLLECTIONSAGENCYEditBox, ref sNewCollectionsAgencyKey);
+      result = GetFormControlValue(m_COLLECTIONSAGENCYEditBox, ref iNewCollectionsAgencyKey);
       // Keys of 1 or less are treated as no agency. The name box is cleared, and the officer
       // fields are left as they are.
-      if (sNewCollectionsAgencyKey > 1)
+      if (iNewCollectionsAgencyKey > 1)
       {
-        string sNewCollectionsAgencyID;
+        string sNewCollectionsAgencyName;
 
-        result += ValidateCollectionsAgency(sNewCollectionsAgencyKey, out sNewCollectionsAgencyID);
+        result += ValidateCollectionsAgency(iNewCollectionsAgencyKey, out sNewCollectionsAgencyName);
 
         if (result.IsSuccess)
         {
-          if (sNewCollectionsAgencyID.Length > 0)
+          if (sNewCollectionsAgencyName.Length > 0)
           {
-            result += base.SetControlValueContaining(m_COLLECTIONSAGENCYNAMEEditBox, sNewCollectionsAgencyID);
+            result += base.SetControlValueContaining(m_COLLECTIONSAGENCYNAMEEditBox, sNewCollectionsAgencyName);
 
             if (result.IsSuccess)
             {
@@ -587,10 +587,10 @@ namespace Welririx.Billing
     /// <summary>
     /// Validate the passed new Collections Agency
     /// </summary>
-    /// <param name="p_sCollectionsAgencyKey"></param>
+    /// <param name="p_iCollectionsAgencyKey"></param>
     /// <param name="p_sCollectionsAgencyName"></param>
     /// <returns></returns>
-    private Result ValidateCollectionsAgency(int p_sCollectionsAgencyKey, out string p_sCollectionsAgencyName)
+    private Result ValidateCollectionsAgency(int p_iCollectionsAgencyKey, out string p_sCollectionsAgencyName)
     {
       Result result = Result.Success;
       string sCollectionsAgencyName = NullDefault.StringDefault;
@@ -600,7 +600,7 @@ namespace Welririx.Billing
 
       if (CollectionsAgency != null)
       {
-        CollectionsAgency.IdentityKey = p_sCollectionsAgencyKey;
+        CollectionsAgency.IdentityKey = p_iCollectionsAgencyKey;
         result += ((Welririx.Core.Business.IComponent)CollectionsAgency).LoadByKey();
         if (result.IsSuccess)
         {

@@ -85,12 +85,12 @@ namespace Welririx.Billing
 
 		protected override string CycleAlias
 		{
-			get { return "COLLROUTE"; }
+			get { return "COLLCycle"; }
 		}
 
 		protected override string RouteAlias
 		{
-			get { return "COLLCycle"; }
+			get { return "COLLROUTE"; }
 		}
 
 		/// <summary>
@@ -329,17 +329,17 @@ namespace Welririx.Billing
 					// instead of an empty assignment.
 					if (gsGridState.SelectedRows.Count > 0)
 					{
-						ArrayList alLineItemKeys = new ArrayList();
+						ArrayList alCollectionsKeys = new ArrayList();
 						for (int i = 0; i < gsGridState.SelectedRows.Count; i++)
 						{
 							// Collects the CollectionsKey of every selected row, in selection
 							// order. Three selected rows pass a list of three ints to the
 							// assign-to applet.
-							alLineItemKeys.Add(Converter.CastToInt(gsGridState.SelectedRows[i].Cells["CollectionsKey"].Value));
+							alCollectionsKeys.Add(Converter.CastToInt(gsGridState.SelectedRows[i].Cells["CollectionsKey"].Value));
 						}
 						// OnClickAssignToClose runs when the child applet closes, and it receives
 						// whatever the child returns.
-						lr_Result += CallChildApplet(CollectionsManagerToDoListApplet.m_COLLECTIONSACCOUNTLINEITEMSASSIGNTOMoniker, new EventDelegate(OnClickAssignToClose), new object[] { alLineItemKeys });
+						lr_Result += CallChildApplet(CollectionsManagerToDoListApplet.m_COLLECTIONSACCOUNTLINEITEMSASSIGNTOMoniker, new EventDelegate(OnClickAssignToClose), new object[] { alCollectionsKeys });
 					}
 					else
 					{

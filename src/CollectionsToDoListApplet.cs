@@ -198,7 +198,7 @@ namespace Welririx.Billing
             if (lstAccountKeys.Count > NullDefault.IntDefault && CanShowRoutesAndCycles)
             {
                 DataSet dsCycles = null;
-                result += oAccount.LoadCycleRoutes(lstAccountKeys, RouteAlias, CycleAlias, ref dsCycles);
+                result += oAccount.LoadCycleRoutes(lstAccountKeys, CycleAlias, RouteAlias, ref dsCycles);
                 if (result.IsSuccess)
                 {
                     if (dsCycles != null && dsCycles.Tables.Count > NullDefault.IntDefault)

@@ -56,12 +56,12 @@ namespace Welririx.Billing
 
 		protected override string CycleAlias
 		{
-			get { return "COLLROUTECr"; }
+			get { return "COLLCycleCr"; }
 		}
 
 		protected override string RouteAlias
 		{
-			get { return "COLLCycleCr"; }
+			get { return "COLLROUTECr"; }
 		}
 
 		public override Result InitializeToDoListGrid(
