@@ -11,7 +11,7 @@ using Welririx.Resources;
 namespace Welririx.Billing
 {
   /// <summary>
-  /// Acounts AssignTo Collections Applet
+  /// Accounts AssignTo Collections Applet
   /// </summary>
   public class CollectionsAccountLineItemsAssignToApplet : ChildVisualApplet
   {

@@ -45,7 +45,6 @@ namespace Welririx.Billing
 		/// </summary>
 		public struct ResultCodesApplet
 		{
-			static ResultCodesApplet() {}
 			public const long NOTFOUNDControl=1;
 			public const long FAILEDOperation=2;
 			public const long FAILEDLoad=3;

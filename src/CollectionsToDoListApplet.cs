@@ -76,7 +76,7 @@ namespace Welririx.Billing
         #endregion
 
         /// <summary>
-        /// PopulateGrid for Collections Officer
+        /// PopulateGrid for the collections manager and credit officer lists
         /// </summary>
         /// <returns></returns>
         protected Result PopulateGrid(bool isCollectionsOfficerView, bool refresh, object grid)

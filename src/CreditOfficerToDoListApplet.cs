@@ -29,7 +29,6 @@ namespace Welririx.Billing
 		#region Error Codes
 		public struct ResultCodesApplet
 		{
-			static ResultCodesApplet() {}
 			public const long NOTFOUNDControl=1;
 			public const long FAILEDOperation=2;
 			public static long NULLComponent;

@@ -13,10 +13,10 @@ namespace Welririx.Billing
 	public class EditMyWelririxCollectionsManagerApplet : EditMyWelririxDelinquencyBaseApplet
 	{
 		/// <summary>
-		/// "new" hides the base member of the same name, so the value returned by PreferenceView
-		/// comes from this class.
+		/// Key of the stored collections manager view: PreferenceView returns it, and the manager
+		/// to-do list reads the preference under it.
 		/// </summary>
-		public new static string ManageCollectionsManagerPreferenceView = "MyWelririxManageCollectionsViewSettings";
+		public static string ManageCollectionsManagerPreferenceView = "MyWelririxManageCollectionsViewSettings";
 
 		public override string PreferenceView
 		{
