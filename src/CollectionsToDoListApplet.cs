@@ -183,16 +183,16 @@ namespace Welririx.Billing
         /// Enriches the current pager rows with cycle and route, then hands them to a Grid (initial
         /// render) or a GridState (callback refresh). A null grid only enriches.
         /// </summary>
-        private Result PopulateCollectionGrid(FreeFormPager DTPAccounts, object grid)
+        private Result PopulateCollectionGrid(FreeFormPager FFPAccounts, object grid)
         {
             Result result = Result.Success;
 
             IAccount oAccount = NewComponent<IAccount>();
 
             List<int> lstAccountKeys = new List<int>();
-            for (int i = 0; i < DTPAccounts.Rows.Count; i++)
+            for (int i = 0; i < FFPAccounts.Rows.Count; i++)
             {
-                lstAccountKeys.Add(Converter.CastToInt(DTPAccounts.Rows[i][AccountKeyAlias]));
+                lstAccountKeys.Add(Converter.CastToInt(FFPAccounts.Rows[i][AccountKeyAlias]));
             }
 
             if (lstAccountKeys.Count > NullDefault.IntDefault && CanShowRoutesAndCycles)
@@ -209,18 +209,18 @@ namespace Welririx.Billing
                             int accountKey = Converter.CastToInt(dtCRow["AccountKey"]);
 
                             // we have to find the rows
-                            DataRow[] dtRows = DTPAccounts.DataTable.Select(AccountKeyAlias + " = '" + accountKey + "'");
-                            foreach (DataRow dtLedgerRow in dtRows)
+                            DataRow[] dtRows = FFPAccounts.DataTable.Select(AccountKeyAlias + " = '" + accountKey + "'");
+                            foreach (DataRow dtAccountRow in dtRows)
                             {
-                                dtLedgerRow[CycleAlias] = Converter.CastToString(dtCRow[CycleAlias]);
-                                dtLedgerRow[RouteAlias] = Converter.CastToString(dtCRow[RouteAlias]);
+                                dtAccountRow[CycleAlias] = Converter.CastToString(dtCRow[CycleAlias]);
+                                dtAccountRow[RouteAlias] = Converter.CastToString(dtCRow[RouteAlias]);
                             }
                         }
                     }
                     // Accepting changes here keeps the enrichment from showing up as user edits.
                     // The pager's own AcceptChanges is called as well.
-                    DTPAccounts.DataTable.AcceptChanges();
-                    DTPAccounts.AcceptChanges();
+                    FFPAccounts.DataTable.AcceptChanges();
+                    FFPAccounts.AcceptChanges();
                 }
             }
 
@@ -228,15 +228,15 @@ namespace Welririx.Billing
             {
                 if (grid is Grid)
                 {
-                    result += ((Grid)grid).AddData(DTPAccounts);
+                    result += ((Grid)grid).AddData(FFPAccounts);
                 }
                 else
                 {
                     // The GridState path marks the pager clean after copying data and forces a
                     // refresh so the client redraws.
-                    result += ((GridState)grid).AddData(DTPAccounts);
+                    result += ((GridState)grid).AddData(FFPAccounts);
 
-                    DTPAccounts.SetClean();
+                    FFPAccounts.SetClean();
 
                     ((GridState)grid).Refresh(true);
                 }
